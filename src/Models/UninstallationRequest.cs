@@ -1,0 +1,6 @@
+namespace Installer.Models;
+
+public class UninstallationRequest
+{
+    public required List<RevitVersionInfo> Targets { get; set; }
+}

@@ -1,0 +1,8 @@
+using Installer.Models;
+
+namespace Installer.Services.Interfaces;
+
+public interface IPluginInstaller
+{
+    public InstallationResult InstallPlugins(InstallationRequest request);
+}

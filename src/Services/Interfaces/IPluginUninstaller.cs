@@ -1,0 +1,8 @@
+using Installer.Models;
+
+namespace Installer.Services.Interfaces;
+
+public interface IPluginUninstaller
+{
+    public UninstallationResult UninstallPlugins(UninstallationRequest request);
+}

@@ -1,0 +1,8 @@
+using Installer.Models;
+
+namespace Installer.Services.Interfaces;
+
+public interface IPluginsVersionsDetector
+{
+    public void DetectPluginsVersions(List<RevitVersionInfo> installedRevit);
+}

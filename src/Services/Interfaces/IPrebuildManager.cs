@@ -1,0 +1,6 @@
+namespace Installer.Services.Interfaces;
+
+public interface IPrebuildManager
+{
+    public void PrebuildResourcesPacking();
+}
