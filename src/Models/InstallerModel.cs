@@ -129,10 +129,16 @@ namespace Installer.Models
 
         public void Uninstall(RevitVersionInfo info)
         {
-            _pluginUninstaller.UninstallPlugins(new UninstallationRequest()
+            var uninstallationResult = _pluginUninstaller.UninstallPlugins(new UninstallationRequest()
             {
                 Targets = [info]
             });
+
+            if (!uninstallationResult.Success)
+            {
+                throw new Exception("Возникли ошибки: \n " + string.Join("\n", uninstallationResult.Errors));
+            }
+
             info.UserCurrentPluginVersion = null;
         }
 
