@@ -16,7 +16,9 @@ namespace Installer
             {
                 InitializeComponent();
                 Model = new InstallerModel();
-                Icon = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(Model.GetIcon().Handle, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                var icon = Model.GetIcon();
+                if (icon != null)
+                    Icon = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(icon.Handle, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                 Title = "Установка плагина " + Model.AppName;
                 DataContext = this;
             }
