@@ -93,6 +93,7 @@ namespace Installer.Models
         private SupportedVersions GetSupportedVersions()
         {
             var response = _client.GetAsync("versions.json?inline=false").Result;
+            response.EnsureSuccessStatusCode();
             var content = response.Content.ReadAsStringAsync().Result;
             var result = response.Content.ReadFromJsonAsync<SupportedVersions>().Result;
             if (result == null)
@@ -111,6 +112,7 @@ namespace Installer.Models
         public void LoadVersion(RevitVersionInfo info)
         {
             var response = _client.GetAsync($"{info.Year}.zip").Result;
+            response.EnsureSuccessStatusCode();
 
             Application.Current.Resources[$"{_defaultNamespace}.{info.Year}.zip"] = response.Content.ReadAsStream();
 

@@ -141,7 +141,7 @@ namespace Installer.Services
 
                 HttpClient client = new HttpClient();
                 client.BaseAddress = new Uri(baseURL);
-                using (Stream pluginStream = client.GetAsync($"{year}.zip").Result.Content.ReadAsStream())
+                using (Stream pluginStream = client.GetAsync($"{year}.zip").Result.EnsureSuccessStatusCode().Content.ReadAsStream())
                 {
                     using (var archive = new ZipArchive(pluginStream, ZipArchiveMode.Read))
                     {
