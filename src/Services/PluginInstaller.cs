@@ -20,9 +20,9 @@ namespace Installer.Services
 
         int year;
 
-        public PluginInstaller(ILogger Logger, Config config)
+        public PluginInstaller(ILogger logger, Config config)
         {
-            _logger = Logger;
+            _logger = logger;
             _config = config;
         }
 
@@ -33,12 +33,12 @@ namespace Installer.Services
             foreach (var revit in request.Targets)
             {
                 string zipResourceName = $"{ResourceFolder}.{revit.Year}.zip";
-                string programDataAddinsFolder = Path.Combine(
+                string appDataAddinsFolder = Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
                     "Autodesk", "Revit", "Addins", revit.Year.ToString());
                 year = revit.Year;
-                _logger.LogInfo("Установка пакета " + zipResourceName + " в директорию " + programDataAddinsFolder);
-                InstallPluginFromResource(zipResourceName, programDataAddinsFolder, revit.Year, result.Errors);
+                _logger.LogInfo("Установка пакета " + zipResourceName + " в директорию " + appDataAddinsFolder);
+                InstallPluginFromResource(zipResourceName, appDataAddinsFolder, revit.Year, result.Errors);
             }
             result.Success = result.Errors.Count == 0;
             return result;
@@ -132,8 +132,8 @@ namespace Installer.Services
 
         private void UpdateSecondIfExists(string destination, int year)
         {
-            var pathToCheckSecondate = Path.Combine(destination, _config.SecondFolder);
-            if (Directory.Exists(pathToCheckSecondate))
+            var pathToCheckSecond = Path.Combine(destination, _config.SecondFolder);
+            if (Directory.Exists(pathToCheckSecond))
             {
                 string tempPath = Path.GetTempPath();
 
@@ -146,9 +146,9 @@ namespace Installer.Services
                     using (var archive = new ZipArchive(pluginStream, ZipArchiveMode.Read))
                     {
                         archive.ExtractToDirectory(tempPath ?? "", overwriteFiles: true);
-                        var fromPathSecondfront = Path.Combine(tempPath, year.ToString());
+                        var fromPathSecond = Path.Combine(tempPath, year.ToString());
                         var destinationSecond = Path.Combine(destination, _config.SecondFolder);
-                        MoveFolderContents(fromPathSecondfront, destinationSecond);
+                        MoveFolderContents(fromPathSecond, destinationSecond);
                     }
                 }
             }

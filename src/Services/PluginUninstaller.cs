@@ -27,12 +27,12 @@ namespace Installer.Services
 
             foreach (var revit in request.Targets)
             {
-                string programDataAddinsFolder = Path.Combine(
+                string appDataAddinsFolder = Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
                     "Autodesk", "Revit", "Addins", revit.Year.ToString());
 
-                _logger.LogInfo($"Удаление плагина для Revit {revit.Year} из директории {programDataAddinsFolder}");
-                UninstallPluginFromDirectory(programDataAddinsFolder, revit.Year, result.Errors);
+                _logger.LogInfo($"Удаление плагина для Revit {revit.Year} из директории {appDataAddinsFolder}");
+                UninstallPluginFromDirectory(appDataAddinsFolder, revit.Year, result.Errors);
             }
 
             result.Success = result.Errors.Count == 0;
