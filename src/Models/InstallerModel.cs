@@ -94,7 +94,6 @@ namespace Installer.Models
         {
             var response = _client.GetAsync("versions.json?inline=false").Result;
             response.EnsureSuccessStatusCode();
-            var content = response.Content.ReadAsStringAsync().Result;
             var result = response.Content.ReadFromJsonAsync<SupportedVersions>().Result;
             if (result == null)
             {

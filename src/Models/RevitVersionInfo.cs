@@ -1,5 +1,3 @@
-using Installer.Models;
-
 namespace Installer.Models;
 
 public class RevitVersionInfo
